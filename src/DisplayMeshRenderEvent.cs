@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no fields or methods, so attaching it adds no behaviour.
+/// </summary>
+public class DisplayMeshRenderEvent : MonoBehaviour {
+}
