@@ -192,6 +192,10 @@ public class GameManager : MonoBehaviour
         didLoadBefore = true;
         isAbleToMove = true;
         ArCautionPopUp.SetActive(true);
+        if (isPopulateStickersfromResources)
+        {
+            populateScrollStickers.PopulateFromResources();
+        }
     }
     
     public void RateUS()

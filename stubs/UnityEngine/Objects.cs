@@ -85,6 +85,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+
         public T AddComponent<T>() where T : Component, new()
         {
             var c = new T { gameObject = this };
