@@ -108,7 +108,7 @@ public static class Scenes
         gm.FiltersIcon = WithChildren("FiltersIcon", edit);
         gm.BGSIcon = WithChildren("BGSIcon", edit);
         gm.uislider = Go("Slider", ui).AddComponent<TweenPosition>();
-        gm.uislider.to = gm.uislider.transform.localPosition = new Vector3(0, 300, 0);
+        gm.uislider.transform.localPosition = new Vector3(0, 300, 0);
         gm.About = Go("About", ui, false);
         gm.Settings = Go("Settings", ui, false);
         gm.Tutorial = Go("Tutorial", ui);

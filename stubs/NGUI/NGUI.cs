@@ -46,7 +46,7 @@ public class UIButton : MonoBehaviour
 // Plays straight to the end: PlayReverse puts the object back at its from position.
 public class TweenPosition : MonoBehaviour
 {
-    public Vector3 from, to;
+    public Vector3 from;
 
     public void PlayReverse() => transform.localPosition = from;
 }
