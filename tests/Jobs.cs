@@ -126,7 +126,6 @@ public class Jobs : IDisposable
         Launch(2);
         Assert.Throws<ArgumentException>(() => Find("UI Root/Tutorial"));
         Assert.True(!On("UIBlocker") && On("ArCamera") && On("ArCautionPopUp") && !On("RateUs"));
-        Do("SettingsButton ShowObject");
         Launch(1);
         Assert.True(On("RateUs") && !On("Settings"));
         Launch(1);
