@@ -20,16 +20,14 @@ public static class NGUITools
     public static void SetActive(GameObject go, bool state) => go.SetActive(state);
 }
 
-// Lays the active children out in a row, cellWidth apart.
+// Lays the active children out in a row, 100 apart.
 public class UIGrid : MonoBehaviour
 {
-    public float cellWidth = 100;
-
     public void Reposition()
     {
         var i = 0;
         foreach (Transform child in transform)
-            if (child.gameObject.activeSelf) child.localPosition = new Vector3(cellWidth * i++, 0, 0);
+            if (child.gameObject.activeSelf) child.localPosition = new Vector3(100 * i++, 0, 0);
     }
 }
 
