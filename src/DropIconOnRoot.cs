@@ -91,7 +91,7 @@ public class DropIconOnRoot : UIDragDropItem
 
 		// Y is forced to 0, so every sticker sits on the ground plane.
 		Vector3 newpos = new Vector3(p.x,0.0f,p.z);
-		GameObject sticker = Instantiate(Resources.Load("Prefabs/"+ObjectToinst), newpos, new Quaternion(0f,0f,0f,0f)) as GameObject;
+		GameObject sticker = Instantiate(Resources.Load("Prefabs/"+ObjectToinst), newpos, Quaternion.identity) as GameObject;
 		// decrease number of stickers left
 		GameManager.NumberOfStickersLeft-- ;
 		sticker.SetActive(true);//**Make sure its enabled

@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour
     public static bool DidScanAugmanted = false;
 
     public bool isEditMode;
-    private IList<Vuforia.TrackableBehaviour> activeTrackables;
+    private IList<Vuforia.TrackableBehaviour> activeTrackables = new List<Vuforia.TrackableBehaviour>();
 
     public GameObject PictureButt;
     public GameObject UIBlocker;
@@ -254,15 +254,14 @@ public class GameManager : MonoBehaviour
     public void ScanImage()
     {
 
-        // Targets are captured at click time, so the snapshot freezes whatever was tracked before
-        // the countdown.
-        Vuforia.StateManager stateManager = Vuforia.TrackerManager.Instance.GetStateManager();
-        activeTrackables = (IList<Vuforia.TrackableBehaviour>)stateManager.GetActiveTrackableBehaviours();
-       
         // isCounting stays true until ResetAppEnumerator clears it, so only one snapshot can run
         // per reset.
         if (!isCounting) // To Prevent Double Click On Button!!
         {
+            // Targets are captured at click time, so the snapshot freezes whatever was tracked before
+            // the countdown.
+            Vuforia.StateManager stateManager = Vuforia.TrackerManager.Instance.GetStateManager();
+            activeTrackables = (IList<Vuforia.TrackableBehaviour>)stateManager.GetActiveTrackableBehaviours();
             StartCoroutine(TakePicture());
         }
     }
@@ -296,6 +295,7 @@ public class GameManager : MonoBehaviour
     public AudioSource recordingAudioSource;
     private CameraRecorder videoRecorder;
     private AudioRecorder audioRecorder;
+    private Coroutine recordingCoroutine;
 
     [SerializeField] private AudioClip clickSound;
 
@@ -314,8 +314,11 @@ public class GameManager : MonoBehaviour
         {
             _isRecordingVideo = false;
             videoRecorderCounter.SetActive(false);
+            uiManager.BackEditUI_Button.SetActive(true);
+            uiManager.SettingsEditUi_Button.SetActive(true);
 
             Debug.Log("Stop Recording Movie...");
+            StopCoroutine(recordingCoroutine);
             // The recorders are disposed before StopRecording, the same order used at the end of
             // RecordVideoIEunmrator.
             audioRecorder.Dispose();
@@ -346,8 +349,8 @@ public class GameManager : MonoBehaviour
         ArCamera.SetActive(true);
         
         isAbleToMove = false;
-        ScanTrackable();
         HideandUnFrezzeAugmantableIcons(activeTrackables);
+        ScanTrackable();
         // Cleared last; this re-enables ScanImage.
         isCounting = false;
     }
@@ -471,7 +474,7 @@ public class GameManager : MonoBehaviour
                 _recordedVideoPath = string.Empty;
             }
             
-            StartCoroutine(RecordVideoIEunmrator());
+            recordingCoroutine = StartCoroutine(RecordVideoIEunmrator());
         }
     }
 

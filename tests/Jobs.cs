@@ -248,6 +248,8 @@ public class Jobs : IDisposable
         Snapshot();
         Do("GameManager ScanImage");
         Assert.False(On("Counter"));
+        Do("GameManager ResetApp", "wait 0.1");
+        Assert.True(Get<ImageTargetBehaviour>("ImageTarget").enabled);
     }
 
     [Fact]
@@ -270,6 +272,7 @@ public class Jobs : IDisposable
         Snapshot();
         Do("001 OnClick", "mouse 640 1060", "002 OnDragDropRelease UI Root", "003 OnDragDropRelease EditUI");
         Assert.Equal(new Vector3(0, 0, 0), Find("StickersParent/001(Clone)").transform.position);
+        Assert.Equal(new Quaternion(0, 0, 0, 1), Find("StickersParent/001(Clone)").transform.rotation);
         Assert.Equal(new Vector3(1, 0, 1), Find("StickersParent/002(Clone)").transform.position);
         Assert.Equal(2, Stickers().Length);
         Assert.True(On("001"));
@@ -371,6 +374,8 @@ public class Jobs : IDisposable
         Launch();
         Do("GameManager StartRecording", "wait 2", "GameManager ResetApp", "wait 0.1");
         Assert.False(NatCorder.IsRecording || On("VideoCounter"));
+        Do("wait 10");
+        Assert.True(On("ArUI") && !On("ShareUI") && On("Back") && On("SettingsEdit"));
         Assert.Single(Files("recording"));
     }
 

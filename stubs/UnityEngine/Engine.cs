@@ -87,7 +87,7 @@ namespace UnityEngine
 
         // A coroutine: resumes on a later step; WaitForSeconds on game time. Stops when its
         // script's object is destroyed or inactive.
-        internal class Routine
+        internal class Routine : Coroutine
         {
             public MonoBehaviour owner;
             public IEnumerator steps;

@@ -126,12 +126,15 @@ namespace UnityEngine
     {
         internal bool started, awoken;
 
-        public void StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             var r = new Engine.Routine { owner = this, steps = routine };
             Engine.routines.Add(r);
             r.Next();
+            return r;
         }
+
+        public void StopCoroutine(Coroutine routine) => ((Engine.Routine)routine).done = true;
 
         public void StopAllCoroutines() => Engine.routines.ForEach(r => r.done |= r.owner == this);
     }

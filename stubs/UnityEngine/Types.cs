@@ -16,7 +16,10 @@ namespace UnityEngine
         public override string ToString() => $"({x}, {y}, {z})";
     }
 
-    public record struct Quaternion(float x, float y, float z, float w);
+    public record struct Quaternion(float x, float y, float z, float w)
+    {
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+    }
 
     public record struct Color(float r, float g, float b, float a = 1f);
 
@@ -149,6 +152,8 @@ namespace UnityEngine
     }
 
     public class WaitForEndOfFrame { }
+
+    public class Coroutine { }
 
     // Prefabs the player registers under a path; they take no part in the frame loop.
     public static class Resources

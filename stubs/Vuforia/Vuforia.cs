@@ -1,5 +1,5 @@
 // Stand-in for Vuforia's image tracking, a device: the player marks which image targets the
-// camera sees; the camera prints when it starts and stops.
+// camera sees, until the camera stops; the camera prints when it starts and stops.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,6 +63,7 @@ namespace Vuforia
         {
             Console.WriteLine("[Camera] stopped");
             isRunning = false;
+            TrackerManager.Instance.GetStateManager().seen.Clear();
             return true;
         }
     }
