@@ -144,7 +144,7 @@ namespace UnityEngine
         internal List<Transform> children = new List<Transform>();
         Transform parentTransform;
         public Vector3 localPosition;
-        public Quaternion rotation = new Quaternion(0, 0, 0, 1);
+        public Quaternion rotation = Quaternion.identity;
         public Vector3 localScale = new Vector3(1, 1, 1);
 
         // Setting the parent keeps the world position.
