@@ -7,8 +7,6 @@ using NatCorderU.Core.Recorders;
 using UnityEngine.SceneManagement;
 
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using NatShareU;
 using UnityEngine.UI;
