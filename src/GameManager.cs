@@ -8,6 +8,7 @@ using UnityEngine.SceneManagement;
 
 using System;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using NatShareU;
 using UnityEngine.UI;
 
@@ -124,17 +125,14 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void ReloadrateUs()
     {
-        if (System.IO.File.Exists(Application.persistentDataPath + "/playerData.dat"))
+        if (File.Exists(Application.persistentDataPath + "/playerData.dat"))
         {
-            AppData loaddata = new AppData();
-            System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf =
-                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter();
             // The binder lets only AppData out of the file; any other type name throws
             // SerializationException.
             bf.Binder = new AppDataBinder();
-            System.IO.FileStream file = System.IO.File.Open(Application.persistentDataPath + "/playerData.dat",
-                FileMode.Open);
-            loaddata = bf.Deserialize(file) as AppData;
+            FileStream file = File.Open(Application.persistentDataPath + "/playerData.dat", FileMode.Open);
+            AppData loaddata = bf.Deserialize(file) as AppData;
             file.Close();
 
             if (loaddata.NumberOfTimesEnteredApplication == 3)
