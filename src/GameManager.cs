@@ -316,7 +316,7 @@ public class GameManager : MonoBehaviour
             Debug.Log("Stop Recording Movie...");
             StopCoroutine(recordingCoroutine);
             // The recorders are disposed before StopRecording, the same order used at the end of
-            // RecordVideoIEunmrator.
+            // RecordVideoEnumerator.
             audioRecorder.Dispose();
             videoRecorder.Dispose();
             NatCorder.StopRecording();
@@ -470,7 +470,7 @@ public class GameManager : MonoBehaviour
                 _recordedVideoPath = string.Empty;
             }
             
-            recordingCoroutine = StartCoroutine(RecordVideoIEunmrator());
+            recordingCoroutine = StartCoroutine(RecordVideoEnumerator());
         }
     }
 
@@ -498,7 +498,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    private IEnumerator RecordVideoIEunmrator()
+    private IEnumerator RecordVideoEnumerator()
     {
         uiManager.BackEditUI_Button.SetActive(false);
         uiManager.SettingsEditUi_Button.SetActive(false);
