@@ -82,8 +82,8 @@ public class DropIconOnRoot : UIDragDropItem
 		Debug.Log("Creating new One");
 		// Screen depth of the world origin, so the unprojected point lies at the origin's distance
 		// from the camera.
-		float z = Camera.main.WorldToScreenPoint (new Vector3(0,0,0)).z;
-		Vector3 p=new Vector3(0f,0f,0f);
+		float z = Camera.main.WorldToScreenPoint (Vector3.zero).z;
+		Vector3 p=Vector3.zero;
 		if(isDragged)//**Get position in front of camera and at Z axis editor prefab has been created at
 			p =Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, z));
 		else if(!isDragged)

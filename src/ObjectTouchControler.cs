@@ -19,7 +19,7 @@ public class ObjectTouchControler : MonoBehaviour
         if (!GameManager.isAbleToMove)
             return;
         //**same plane and depth as DropIconOnRoot places stickers at
-        float z = Camera.main.WorldToScreenPoint(new Vector3(0, 0, 0)).z;
+        float z = Camera.main.WorldToScreenPoint(Vector3.zero).z;
         Vector3 p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, z));
         TransformParent.transform.position = new Vector3(p.x, 0.0f, p.z);
     }

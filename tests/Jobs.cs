@@ -271,7 +271,7 @@ public class Jobs : IDisposable
         Launch();
         Snapshot();
         Do("001 OnClick", "mouse 640 1060", "002 OnDragDropRelease UI Root", "003 OnDragDropRelease EditUI");
-        Assert.Equal(new Vector3(0, 0, 0), Find("StickersParent/001(Clone)").transform.position);
+        Assert.Equal(Vector3.zero, Find("StickersParent/001(Clone)").transform.position);
         Assert.Equal(new Quaternion(0, 0, 0, 1), Find("StickersParent/001(Clone)").transform.rotation);
         Assert.Equal(new Vector3(1, 0, 1), Find("StickersParent/002(Clone)").transform.position);
         Assert.Equal(2, Stickers().Length);
@@ -361,7 +361,7 @@ public class Jobs : IDisposable
         Assert.True(On("ArUI") && !On("EditUI") && !On("FiltersIcon1") && !On("Settings") && !On("About"));
         Assert.Equal((15, false), (GameManager.NumberOfStickersLeft, GameManager.isAbleToMove));
         Assert.Empty(Stickers());
-        Assert.Equal(new Vector3(0, 0, 0), Find("Slider").transform.localPosition);
+        Assert.Equal(Vector3.zero, Find("Slider").transform.localPosition);
         Assert.True(VuforiaBehaviour.Instance.enabled && CameraDevice.Instance.isRunning && Get<ImageTargetBehaviour>("ImageTarget").enabled);
         Assert.False(Get<SpriteRenderer>("Star").enabled || Get<MeshRenderer>("Heart").enabled);
         Do("GameManager ScanImage");

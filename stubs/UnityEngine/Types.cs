@@ -11,6 +11,7 @@ namespace UnityEngine
 
     public record struct Vector3(float x, float y, float z)
     {
+        public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public override string ToString() => $"({x}, {y}, {z})";
